@@ -1,0 +1,17 @@
+using UnityEngine;
+
+public class pickup : MonoBehaviour {
+	// 0, 1
+	public int type;
+	/// <summary>
+	/// Counts the pickup, spawns a new one of the same type, and removes this one, so exactly one
+	/// of each type exists.
+	/// </summary>
+	void OnTriggerEnter(Collider other){
+		if(other.tag == "Player"){
+			game.playerscript.Puckup(type);
+			game.spown.spwon(type);
+			Destroy(gameObject);
+		}
+	}
+}
