@@ -182,7 +182,7 @@ public class lizard_AI : MonoBehaviour {
             destination_point = points[Random.Range(0, points.Length)].transform;
             GeneratePath();
         }
-        else if(destination_point == game.sound_anchor || destination_point == game.sight_anchor || game.last_chase > 5)
+        else if(destination_point != null && (destination_point == game.sound_anchor || destination_point == game.sight_anchor || game.last_chase > 5))
         {
             hooy.target = destination_point.position;
         }
@@ -236,6 +236,7 @@ public class lizard_AI : MonoBehaviour {
                 }
                 Debug.Log("can't reach, waiting");
                 StartCoroutine(wait(2));
+                return;
             }
             // Cross with the ground normal turns the flat heading into one along the slope.
             move_direction = path.corners[move_position] - ray;
@@ -274,7 +275,7 @@ public class lizard_AI : MonoBehaviour {
             }
             animator.SetFloat("speed", speed);
         }
-        else
+        else if (destination_point != null)
         {
             // This branch handles a path with fewer than two corners by steering straight at the
             // destination.
