@@ -131,8 +131,9 @@ namespace UnityEngine {
 		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance, int layerMask) {
 			hitInfo = new RaycastHit { distance = float.PositiveInfinity };
 			Vector3 d = direction.normalized;
+			if (d.magnitude == 0) return false;
 			foreach (var c in Engine.Live<Collider>()) {
-				if (c.isTrigger || (layerMask & 1 << c.gameObject.layer) == 0 || d.magnitude == 0) continue;
+				if (c.isTrigger || (layerMask & 1 << c.gameObject.layer) == 0) continue;
 				float enter = float.NegativeInfinity, exit = float.PositiveInfinity;
 				int axis = 0;
 				for (int i = 0; i < 3; i++) {

@@ -45,19 +45,24 @@ public class GameTests {
 	}
 
 	[Fact]
-	public void Creature_chases_a_player_in_view_but_not_one_behind_the_wall() {
+	public void Creature_and_player_see_each_other_in_view_but_not_through_the_wall() {
 		Load(1);
 		var ai = game.mobscript;
 		game.player.position = new Vector3(0, 1, -3);
 		Engine.Step(10);
 		Assert.False(ai.see_player);
+		Assert.False(game.playerscript.sight);
 		Assert.False(game.chase);
 		game.player.position = new Vector3(0, 1, 1);
 		Engine.Step(10);
 		Assert.True(ai.see_player);
+		Assert.True(game.playerscript.sight);
 		Assert.True(game.chase);
 		Assert.Same(game.sight_anchor, ai.destination_point);
 		Assert.Equal(game.player.position, game.sight_anchor.position);
+		game.player.rotation = Quaternion.Euler(0, 180, 0);
+		Engine.Step();
+		Assert.False(game.playerscript.sight);
 	}
 
 	[Fact]
