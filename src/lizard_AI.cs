@@ -250,7 +250,7 @@ public class lizard_AI : MonoBehaviour {
                 // near the path's end.
                 if(move_position < 3 || radio || fear/anger > 1.5f)
                     speed = Mathf.MoveTowards(speed, 2, Time.deltaTime);
-                else if (path.corners.Length - move_position < 1)
+                else if (path.corners.Length - move_position < 2)
                     speed = Mathf.MoveTowards(speed, 1, Time.deltaTime);
                 else
                     speed = Mathf.MoveTowards(speed, 1.5f, Time.deltaTime);
@@ -392,7 +392,7 @@ public class lizard_AI : MonoBehaviour {
     public void Step()
     {
         // hit comes from the last ground ray. If that ray missed, the stored hit may be stale.
-        if (hit.transform.tag == "rock")
+        if (hit.transform != null && hit.transform.tag == "rock")
         {
             PlayFX(Random.Range(5, 7), 0.8f, 0.3f, 1);
         }

@@ -29,9 +29,8 @@ public class spwner : MonoBehaviour {
         {
             case 0:
                 int rnd = Random.Range(0, batteries.Length);
-                // Avoids respawning at the previous index. With one spot, the index moves to 1 and
-                // goes out of range.
-                if (rnd == last_bat)
+                // Avoids respawning at the previous index, unless there is only one spot.
+                if (rnd == last_bat && batteries.Length > 1)
                 {
                     if (rnd == 0)
                         rnd++;
@@ -46,7 +45,7 @@ public class spwner : MonoBehaviour {
                 // far.
                 egg_counter.text = "Eggs found: " + game.eggs + "/8";
                 int rnd2 = Random.Range(0, eggs.Length);
-                if (rnd2 == last_egg)
+                if (rnd2 == last_egg && eggs.Length > 1)
                 {
                     if (rnd2 == 0)
                         rnd2++;

@@ -170,6 +170,14 @@ public class GameTests {
 		game.eggs = 5;
 		game.spown.spwon(1);
 		Assert.Equal("Eggs found: 5/8", game.spown.egg_counter.text);
+		// With a single spot, each pickup comes back to it.
+		game.spown.batteries = new[] { game.spown.batteries[0] };
+		game.spown.eggs = new[] { game.spown.eggs[0] };
+		for (int i = 0; i < 2; i++) { game.spown.spwon(0); game.spown.spwon(1); }
+		var batteries = GameObject.FindGameObjectsWithTag("battery");
+		var eggs = GameObject.FindGameObjectsWithTag("egg");
+		Assert.Equal(game.spown.batteries[0].transform.position, batteries[batteries.Length - 1].transform.position);
+		Assert.Equal(game.spown.eggs[0].transform.position, eggs[eggs.Length - 1].transform.position);
 	}
 
 	[Fact]
