@@ -152,6 +152,10 @@ public class GameTests {
 
 	[Fact]
 	public void Spawner_puts_pickups_on_tagged_spots_never_twice_in_a_row() {
+		Vector3 Newest(string tag) {
+			var all = GameObject.FindGameObjectsWithTag(tag);
+			return all[all.Length - 1].transform.position;
+		}
 		Load(1);
 		Assert.Single(GameObject.FindGameObjectsWithTag("egg"));
 		Assert.Single(GameObject.FindGameObjectsWithTag("battery"));
@@ -161,8 +165,7 @@ public class GameTests {
 		var last = GameObject.FindGameObjectWithTag("battery").transform.position;
 		for (int i = 0; i < 6; i++) {
 			game.spown.spwon(0);
-			var all = GameObject.FindGameObjectsWithTag("battery");
-			var now = all[all.Length - 1].transform.position;
+			var now = Newest("battery");
 			Assert.Contains(now, spots);
 			Assert.NotEqual(last, now);
 			last = now;
@@ -174,10 +177,8 @@ public class GameTests {
 		game.spown.batteries = new[] { game.spown.batteries[0] };
 		game.spown.eggs = new[] { game.spown.eggs[0] };
 		for (int i = 0; i < 2; i++) { game.spown.spwon(0); game.spown.spwon(1); }
-		var batteries = GameObject.FindGameObjectsWithTag("battery");
-		var eggs = GameObject.FindGameObjectsWithTag("egg");
-		Assert.Equal(game.spown.batteries[0].transform.position, batteries[batteries.Length - 1].transform.position);
-		Assert.Equal(game.spown.eggs[0].transform.position, eggs[eggs.Length - 1].transform.position);
+		Assert.Equal(game.spown.batteries[0].transform.position, Newest("battery"));
+		Assert.Equal(game.spown.eggs[0].transform.position, Newest("egg"));
 	}
 
 	[Fact]
