@@ -13,7 +13,7 @@ public class lizard_AI : MonoBehaviour {
     public bool see_player;
     public float sight_distance = 15;
     public float check_rate = .1f;
-    float cheque_timer;
+    float check_timer;
     public LayerMask masque;
     public GameObject[] points;
 
@@ -30,7 +30,7 @@ public class lizard_AI : MonoBehaviour {
 
     public float check_height = .5f;
     public Vector3 castpoint = Vector3.right;
-    Vector3 ray;
+    Vector3 cast_origin;
     RaycastHit hit;
     public Transform head;
     float speed;
@@ -57,9 +57,8 @@ public class lizard_AI : MonoBehaviour {
 
     void FixedUpdate()
     {
-        // The radio only affects the creature within 15 units of the player. The trailing "&&
-        // true" has no effect.
-        radio = game.radio && (transform.position - game.player.position).magnitude < 15 && true;
+        // The radio only affects the creature within 15 units of the player.
+        radio = game.radio && (transform.position - game.player.position).magnitude < 15;
         jump_timer += Time.deltaTime;
         // After the player dies the component disables itself, but the rest of this frame still
         // runs.
@@ -72,7 +71,7 @@ public class lizard_AI : MonoBehaviour {
         if (radio)
         {
             fear += Time.deltaTime;
-            anger += Time.deltaTime / (3);
+            anger += Time.deltaTime / 3;
             // This is true only for short windows as fear climbs past multiples of 1.1, so the
             // flinch fires about once per step. With a 0.02 s physics step it can be skipped or
             // repeated.
@@ -108,15 +107,15 @@ public class lizard_AI : MonoBehaviour {
             if(anger > minanger)
                 anger -= Time.deltaTime / 10f;
         }
-        ray = transform.position + transform.rotation * castpoint;
+        cast_origin = transform.position + transform.rotation * castpoint;
         // The result is stored globally and used by CheckPlayer: if a wall lies between body and
         // head, sight is blocked even when the head has a clear line.
-        game.butthead = Physics.Raycast(ray + Vector3.up / 2f, head.position - (ray + Vector3.up / 2f), (head.position - (ray + Vector3.up / 2f)).magnitude, masque);
-        Vector3 down = Vector3.up;
+        game.butthead = Physics.Raycast(cast_origin + Vector3.up / 2f, head.position - (cast_origin + Vector3.up / 2f), (head.position - (cast_origin + Vector3.up / 2f)).magnitude, masque);
+        Vector3 ground_normal = Vector3.up;
 
         // "&&" binds tighter than "||". The creature keeps tracking if it sees the player, or if
         // it is already chasing within 10 units with no obstacle in between.
-        if (see_player || destination_point == game.sight_anchor && (game.player.position - ray).magnitude < 10 && !Physics.Raycast(ray, game.player.position - ray, (game.player.position - ray).magnitude, masque))
+        if (see_player || destination_point == game.sight_anchor && (game.player.position - cast_origin).magnitude < 10 && !Physics.Raycast(cast_origin, game.player.position - cast_origin, (game.player.position - cast_origin).magnitude, masque))
         {
             // Moving the shared anchor to the player lets the chase path follow the player's last
             // known spot.
@@ -160,20 +159,20 @@ public class lizard_AI : MonoBehaviour {
 
         // Ground normal from this ray tilts the movement direction. With no ground under the
         // creature, it is pushed down at 6 units per second as makeshift gravity.
-        if(Physics.Raycast(ray, Vector3.down, out hit, check_height, mask))
+        if(Physics.Raycast(cast_origin, Vector3.down, out hit, check_height, mask))
         {
-            down = hit.normal;
+            ground_normal = hit.normal;
         }
         else
         {
             rigidbody.MovePosition(transform.position + Vector3.down*6*Time.deltaTime);
         }
-        cheque_timer += Time.deltaTime;
+        check_timer += Time.deltaTime;
         // Vision is tested only every check_rate seconds, not every physics step.
-        if (cheque_timer > check_rate)
+        if (check_timer > check_rate)
         {
             CheckPlayer();
-            cheque_timer = 0;
+            check_timer = 0;
         }
         if(destination_point == null && !waiting)
         {
@@ -194,17 +193,17 @@ public class lizard_AI : MonoBehaviour {
         }
 
         // Within 2 units of the destination the code falls through to the arrive branch below.
-        if (path != null && path.corners.Length > 1 && !waiting && (destination_point.position - ray).magnitude > 2)
+        if (path != null && path.corners.Length > 1 && !waiting && (destination_point.position - cast_origin).magnitude > 2)
         {
             if (move_position < path.corners.Length - 1)
             {
                 // An obstacle within 1.3 units ahead means either replan, if the next corner is
                 // close and visible, or jump, at most once a second.
-                if (Physics.Raycast(ray + Vector3.up / 5f, transform.forward, 1.3f, mask))
+                if (Physics.Raycast(cast_origin + Vector3.up / 5f, transform.forward, 1.3f, mask))
                 {
                     Debug.Log("TERRAIN AHEAD");
-                    if ((path.corners[move_position] - ray + Vector3.up / 10).magnitude < 2
-                        && !Physics.Raycast(ray + Vector3.up / 10f, path.corners[move_position] - (ray + Vector3.up / 10f), (path.corners[move_position] - ray + Vector3.up / 10f).magnitude, mask))
+                    if ((path.corners[move_position] - cast_origin + Vector3.up / 10).magnitude < 2
+                        && !Physics.Raycast(cast_origin + Vector3.up / 10f, path.corners[move_position] - (cast_origin + Vector3.up / 10f), (path.corners[move_position] - cast_origin + Vector3.up / 10f).magnitude, mask))
                         GeneratePath();
                     else if (jump_timer > 1)
                     {
@@ -212,16 +211,16 @@ public class lizard_AI : MonoBehaviour {
                         jump_timer = 0;
                     }
                 }
-                if ((path.corners[move_position] - ray).magnitude < 0.5f)
+                if ((path.corners[move_position] - cast_origin).magnitude < 0.5f)
                 {
                     move_position++;
                 }
-                else if (Vector3.Angle(path.corners[move_position + 1] - path.corners[move_position], ray - path.corners[move_position]) < 70)
+                else if (Vector3.Angle(path.corners[move_position + 1] - path.corners[move_position], cast_origin - path.corners[move_position]) < 70)
                 {
                     move_position++;
                 }
             }
-            else if (move_position == path.corners.Length - 1 && Vector3.Angle(destination_point.position - path.corners[move_position], ray - path.corners[move_position]) < 70)
+            else if (move_position == path.corners.Length - 1 && Vector3.Angle(destination_point.position - path.corners[move_position], cast_origin - path.corners[move_position]) < 70)
             {
                 move_position++;
             }
@@ -239,9 +238,9 @@ public class lizard_AI : MonoBehaviour {
                 return;
             }
             // Cross with the ground normal turns the flat heading into one along the slope.
-            move_direction = path.corners[move_position] - ray;
+            move_direction = path.corners[move_position] - cast_origin;
             move_direction.y = 0;
-            move_direction = Vector3.Cross(Quaternion.Euler(0, 90, 0) * move_direction, down);
+            move_direction = Vector3.Cross(Quaternion.Euler(0, 90, 0) * move_direction, ground_normal);
             if (!animator.GetCurrentAnimatorStateInfo(0).IsTag("noturn"))
                 transform.rotation = Quaternion.RotateTowards(transform.rotation, Quaternion.LookRotation(move_direction), speed * 2);
             if(destination_point != game.sight_anchor && destination_point != game.sound_anchor)
@@ -261,7 +260,7 @@ public class lizard_AI : MonoBehaviour {
                 {
                     // Near the end of a chase path with clear sight, the anchor snaps to the
                     // player and the route is replanned so pursuit continues.
-                    if (!Physics.Raycast(ray, game.player.position - ray, (game.player.position - ray).magnitude, masque))
+                    if (!Physics.Raycast(cast_origin, game.player.position - cast_origin, (game.player.position - cast_origin).magnitude, masque))
                     {
                         speed = Mathf.MoveTowards(speed, 2, Time.deltaTime);
                         game.sight_anchor.position = game.player.position;
@@ -279,13 +278,13 @@ public class lizard_AI : MonoBehaviour {
         {
             // This branch handles a path with fewer than two corners by steering straight at the
             // destination.
-            if ((destination_point.position - ray).magnitude > 2 && !waiting)
+            if ((destination_point.position - cast_origin).magnitude > 2 && !waiting)
             {
                 if(destination_point == game.sight_anchor)
                     Play(Random.Range(2,5), 1, 0.1f, 0.7f);
-                move_direction = destination_point.position - ray;
+                move_direction = destination_point.position - cast_origin;
                 move_direction.y = 0;
-                move_direction = Vector3.Cross(Quaternion.Euler(0, 90, 0) * move_direction, down);
+                move_direction = Vector3.Cross(Quaternion.Euler(0, 90, 0) * move_direction, ground_normal);
                 if (!animator.GetCurrentAnimatorStateInfo(0).IsTag("noturn"))
                     transform.rotation = Quaternion.RotateTowards(transform.rotation, Quaternion.LookRotation(move_direction), speed * 2);
 
@@ -321,7 +320,7 @@ public class lizard_AI : MonoBehaviour {
             {
                 Debug.DrawLine(path.corners[i], path.corners[i + 1]);
             }
-            Debug.DrawLine(ray, ray + move_direction, Color.red);
+            Debug.DrawLine(cast_origin, cast_origin + move_direction, Color.red);
         }
 	}
 
@@ -333,7 +332,7 @@ public class lizard_AI : MonoBehaviour {
     {
 		path = new NavMeshPath();
         move_position = 1;
-        NavMesh.CalculatePath(ray, destination_point.position, -1, path);
+        NavMesh.CalculatePath(cast_origin, destination_point.position, -1, path);
     }
 
     /// <summary>
@@ -361,7 +360,7 @@ public class lizard_AI : MonoBehaviour {
     /// </summary>
     public void CheckPlayer()
     {
-        Vector3 dist = game.player.position - ray;
+        Vector3 dist = game.player.position - cast_origin;
         if (dist.magnitude < sight_distance)
         {
             if (Vector3.Angle(-head.right, dist) < sight_angle)
