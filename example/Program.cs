@@ -50,7 +50,7 @@ static class Program {
 			Engine.Step();
 			if (Application.loadedLevel != 1 || !game.mobscript) continue;
 			var ai = game.mobscript;
-			Show("counter", game.spown.egg_counter.text);
+			Show("counter", game.spawner.egg_counter.text);
 			Show("creature heads to", ai.destination_point ? ai.destination_point.name : "nothing (waiting)");
 			Show("chase", game.chase ? "on" : game.cantreach ? "given up" : "off", $", fear {ai.fear:F1}, anger {ai.anger:F1}");
 			Show("radio", game.radio ? "on" : "off", $", battery {game.playerscript.battery:F1}");

@@ -8,9 +8,9 @@ public static class game {
     public static Transform player, mob, sight_anchor, sound_anchor;
     public static player playerscript;
     public static lizard_AI mobscript;
-    public static spwner spown;
-    public static soundlogics sonds;
-    public static bool alive, chase, cantreach, butthead, radio;
+    public static spwner spawner;
+    public static soundlogics sounds;
+    public static bool alive, chase, cantreach, head_blocked, radio;
     public static float last_chase;
     public static int eggs, rounds;
 

@@ -110,7 +110,7 @@ public class lizard_AI : MonoBehaviour {
         cast_origin = transform.position + transform.rotation * castpoint;
         // The result is stored globally and used by CheckPlayer: if a wall lies between body and
         // head, sight is blocked even when the head has a clear line.
-        game.butthead = Physics.Raycast(cast_origin + Vector3.up / 2f, head.position - (cast_origin + Vector3.up / 2f), (head.position - (cast_origin + Vector3.up / 2f)).magnitude, masque);
+        game.head_blocked = Physics.Raycast(cast_origin + Vector3.up / 2f, head.position - (cast_origin + Vector3.up / 2f), (head.position - (cast_origin + Vector3.up / 2f)).magnitude, masque);
         Vector3 ground_normal = Vector3.up;
 
         // "&&" binds tighter than "||". The creature keeps tracking if it sees the player, or if
@@ -365,7 +365,7 @@ public class lizard_AI : MonoBehaviour {
         {
             if (Vector3.Angle(-head.right, dist) < sight_angle)
             {
-                if (!Physics.Raycast(head.position, game.player.position - head.position, (game.player.position - head.position).magnitude, masque) && !game.butthead)
+                if (!Physics.Raycast(head.position, game.player.position - head.position, (game.player.position - head.position).magnitude, masque) && !game.head_blocked)
                 {
                     see_player = true;
                 }

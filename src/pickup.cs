@@ -10,7 +10,7 @@ public class pickup : MonoBehaviour {
 	void OnTriggerEnter(Collider other){
 		if(other.tag == "Player"){
 			game.playerscript.Puckup(type);
-			game.spown.spwon(type);
+			game.spawner.spwon(type);
 			Destroy(gameObject);
 		}
 	}

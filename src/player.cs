@@ -45,7 +45,7 @@ public class player : MonoBehaviour {
         if (other.transform == game.mob && game.alive)
         {
             game.alive = false;
-            game.sonds.ebalo_off();
+            game.sounds.ebalo_off();
             StartCoroutine(caught());
         }
     }

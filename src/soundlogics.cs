@@ -29,7 +29,7 @@ public class soundlogics : MonoBehaviour {
 	void Start () {
         // game.Init runs here, so this Start must come before others that rely on game state.
         game.Init();
-        game.sonds = this;
+        game.sounds = this;
         last_chase = 10;
 		// Keeps the authored volumes as targets, then starts silent and fades in after 8 seconds.
 		volumes = new float[atmosphere.Length];

@@ -16,7 +16,7 @@ public class spwner : MonoBehaviour {
 		last_bat = last_egg = -1;
 		eggs = GameObject.FindGameObjectsWithTag("eggspawn");
 		batteries = GameObject.FindGameObjectsWithTag("batteriespawn");
-		game.spown = this;
+		game.spawner = this;
 	}
 	void Start () {
 		spwon(0);

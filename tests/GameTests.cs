@@ -159,32 +159,32 @@ public class GameTests {
 		Load(1);
 		Assert.Single(GameObject.FindGameObjectsWithTag("egg"));
 		Assert.Single(GameObject.FindGameObjectsWithTag("battery"));
-		Assert.Equal("Eggs found: 0/8", game.spown.egg_counter.text);
+		Assert.Equal("Eggs found: 0/8", game.spawner.egg_counter.text);
 		var spots = new List<Vector3>();
 		foreach (var spot in GameObject.FindGameObjectsWithTag("batteriespawn")) spots.Add(spot.transform.position);
 		var last = GameObject.FindGameObjectWithTag("battery").transform.position;
 		for (int i = 0; i < 6; i++) {
-			game.spown.spwon(0);
+			game.spawner.spwon(0);
 			var now = Newest("battery");
 			Assert.Contains(now, spots);
 			Assert.NotEqual(last, now);
 			last = now;
 		}
 		game.eggs = 5;
-		game.spown.spwon(1);
-		Assert.Equal("Eggs found: 5/8", game.spown.egg_counter.text);
+		game.spawner.spwon(1);
+		Assert.Equal("Eggs found: 5/8", game.spawner.egg_counter.text);
 		// With a single spot, each pickup comes back to it.
-		game.spown.batteries = new[] { game.spown.batteries[0] };
-		game.spown.eggs = new[] { game.spown.eggs[0] };
-		for (int i = 0; i < 2; i++) { game.spown.spwon(0); game.spown.spwon(1); }
-		Assert.Equal(game.spown.batteries[0].transform.position, Newest("battery"));
-		Assert.Equal(game.spown.eggs[0].transform.position, Newest("egg"));
+		game.spawner.batteries = new[] { game.spawner.batteries[0] };
+		game.spawner.eggs = new[] { game.spawner.eggs[0] };
+		for (int i = 0; i < 2; i++) { game.spawner.spwon(0); game.spawner.spwon(1); }
+		Assert.Equal(game.spawner.batteries[0].transform.position, Newest("battery"));
+		Assert.Equal(game.spawner.eggs[0].transform.position, Newest("egg"));
 	}
 
 	[Fact]
 	public void Ambience_follows_the_creature_fades_in_and_out_and_scares_come_at_random() {
 		Load(1);
-		var s = game.sonds;
+		var s = game.sounds;
 		float start = Time.time;
 		var scares = new List<float>();
 		int plays = s.FX.plays;
@@ -230,9 +230,9 @@ public class GameTests {
 		Until(() => !game.alive, 500);
 		Engine.Step(2);
 		Assert.False(ai.enabled);
-		float loudness = game.sonds.overall_loudness;
+		float loudness = game.sounds.overall_loudness;
 		Engine.Step();
-		Assert.True(game.sonds.overall_loudness < loudness);
+		Assert.True(game.sounds.overall_loudness < loudness);
 		Until(() => Application.loadedLevel == 0, 60);
 		Assert.Equal(0, Application.loadedLevel);
 	}
