@@ -9,8 +9,8 @@ public class pickup : MonoBehaviour {
 	/// </summary>
 	void OnTriggerEnter(Collider other){
 		if(other.tag == "Player"){
-			game.playerscript.Puckup(type);
-			game.spawner.spwon(type);
+			game.playerscript.Pickup(type);
+			game.spawner.spawn(type);
 			Destroy(gameObject);
 		}
 	}

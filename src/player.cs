@@ -11,7 +11,7 @@ public class player : MonoBehaviour {
     public LayerMask mask;
     public float battery;
     public float charge = 30;
-    public event System.Action govno;
+    public event System.Action egg_found;
 
     void FixedUpdate()
     {
@@ -23,7 +23,7 @@ public class player : MonoBehaviour {
             battery -= Time.deltaTime;
     }
 
-    public void Puckup(int type)
+    public void Pickup(int type)
     {
         if (type == 0)
         {
@@ -32,8 +32,8 @@ public class player : MonoBehaviour {
         else
         {
             game.eggs++;
-            if (govno != null)
-                govno();
+            if (egg_found != null)
+                egg_found();
             // Taking an egg is heard: the creature comes to where the player stands.
             game.sound_anchor.position = transform.position;
             game.mobscript.UHeard();
@@ -45,7 +45,7 @@ public class player : MonoBehaviour {
         if (other.transform == game.mob && game.alive)
         {
             game.alive = false;
-            game.sounds.ebalo_off();
+            game.sounds.fade_out();
             StartCoroutine(caught());
         }
     }

@@ -41,7 +41,7 @@ public class soundlogics : MonoBehaviour {
         Screen.showCursor = false;
         PlayFX(0);
         next_fx = 20;
-        game.playerscript.govno +=  delegate()
+        game.playerscript.egg_found +=  delegate()
         {
             if (distance < 15)
             PlayFX(Random.Range(5, 7), 0.3f);
@@ -114,7 +114,7 @@ public class soundlogics : MonoBehaviour {
             yield return new WaitForEndOfFrame();
         }
     }
-    public void ebalo_off()
+    public void fade_out()
     {
         StartCoroutine(off());
     }

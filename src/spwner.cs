@@ -19,11 +19,11 @@ public class spwner : MonoBehaviour {
 		game.spawner = this;
 	}
 	void Start () {
-		spwon(0);
-		spwon(1);
+		spawn(0);
+		spawn(1);
 	}
 
-    public void spwon(int type)
+    public void spawn(int type)
     {
         switch (type)
         {

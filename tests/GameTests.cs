@@ -68,7 +68,7 @@ public class GameTests {
 	[Fact]
 	public void Taking_an_egg_sends_the_creature_to_the_sound_anchor() {
 		Load(1);
-		game.playerscript.Puckup(1);
+		game.playerscript.Pickup(1);
 		Assert.Equal(game.player.position, game.sound_anchor.position);
 		Assert.Same(game.sound_anchor, game.mobscript.destination_point);
 		float far = (game.sound_anchor.position - game.mob.position).magnitude;
@@ -86,7 +86,7 @@ public class GameTests {
 		Engine.Step(50);
 		Assert.False(game.radio);
 		Assert.Equal(3, ai.fear);
-		game.playerscript.Puckup(0);
+		game.playerscript.Pickup(0);
 		Until(() => game.cantreach, 100);
 		Engine.Step();
 		Assert.True(ai.fear > 3);
@@ -164,19 +164,19 @@ public class GameTests {
 		foreach (var spot in GameObject.FindGameObjectsWithTag("batteriespawn")) spots.Add(spot.transform.position);
 		var last = GameObject.FindGameObjectWithTag("battery").transform.position;
 		for (int i = 0; i < 6; i++) {
-			game.spawner.spwon(0);
+			game.spawner.spawn(0);
 			var now = Newest("battery");
 			Assert.Contains(now, spots);
 			Assert.NotEqual(last, now);
 			last = now;
 		}
 		game.eggs = 5;
-		game.spawner.spwon(1);
+		game.spawner.spawn(1);
 		Assert.Equal("Eggs found: 5/8", game.spawner.egg_counter.text);
 		// With a single spot, each pickup comes back to it.
 		game.spawner.batteries = new[] { game.spawner.batteries[0] };
 		game.spawner.eggs = new[] { game.spawner.eggs[0] };
-		for (int i = 0; i < 2; i++) { game.spawner.spwon(0); game.spawner.spwon(1); }
+		for (int i = 0; i < 2; i++) { game.spawner.spawn(0); game.spawner.spawn(1); }
 		Assert.Equal(game.spawner.batteries[0].transform.position, Newest("battery"));
 		Assert.Equal(game.spawner.eggs[0].transform.position, Newest("egg"));
 	}
@@ -206,7 +206,7 @@ public class GameTests {
 		Assert.Equal(0, s.atmosphere[1].volume);
 		RunTo(13.5f);
 		Assert.Equal(0.5f, s.atmosphere[1].volume, 0.001f);
-		s.ebalo_off();
+		s.fade_out();
 		RunTo(14.6f);
 		Assert.Equal(0, s.atmosphere[0].volume);
 		RunTo(80);
@@ -243,7 +243,7 @@ public class GameTests {
 		Load(1);
 		var ai = game.mobscript;
 		game.player.position = new Vector3(100, 1, 0);
-		game.playerscript.Puckup(1);
+		game.playerscript.Pickup(1);
 		Engine.Step(2);
 		Assert.Equal("waypoint", ai.destination_point.tag);
 		// A player who leaps toward the chasing creature leaves it out of path corners: it waits.
