@@ -75,19 +75,19 @@ namespace UnityEngine {
 	public class Transform : Component {
 		Vector3 localPosition;
 		Quaternion localRotation = Quaternion.identity;
-		Transform up;
+		Transform parentTransform;
 		// A child keeps its place and turn relative to its parent.
 		public Transform parent {
-			get => up;
-			set { var (p, r) = (position, rotation); up = value; position = p; rotation = r; }
+			get => parentTransform;
+			set { var (p, r) = (position, rotation); parentTransform = value; position = p; rotation = r; }
 		}
 		public Vector3 position {
-			get => up ? up.position + up.rotation * localPosition : localPosition;
-			set => localPosition = up ? Quaternion.Inverse(up.rotation) * (value - up.position) : value;
+			get => parentTransform ? parentTransform.position + parentTransform.rotation * localPosition : localPosition;
+			set => localPosition = parentTransform ? Quaternion.Inverse(parentTransform.rotation) * (value - parentTransform.position) : value;
 		}
 		public Quaternion rotation {
-			get => up ? up.rotation * localRotation : localRotation;
-			set => localRotation = up ? Quaternion.Inverse(up.rotation) * value : value;
+			get => parentTransform ? parentTransform.rotation * localRotation : localRotation;
+			set => localRotation = parentTransform ? Quaternion.Inverse(parentTransform.rotation) * value : value;
 		}
 		public Vector3 localEulerAngles { get => localRotation.eulerAngles; set => localRotation = Quaternion.Euler(value); }
 		public Vector3 forward => rotation * Vector3.forward;
